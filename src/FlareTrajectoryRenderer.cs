@@ -68,11 +68,11 @@ public class FlareTrajectoryRenderer : MonoBehaviour {
 		// The line is placed 0.2 below or above the given position depending on the current
 		// gravity direction.
 		switch(FlareRotate.CurrentGravity){
-		case ForceGravity.Down:
+		case (int)MazeGravity.Down:
 			heightY = position.y - 0.2f;
 			break;
 
-		case ForceGravity.Up:
+		case (int)MazeGravity.Up:
 			heightY = position.y + 0.2f;
 			break;
 

@@ -73,8 +73,7 @@ public class LevelCinematics : MonoBehaviour {
 			fader.color = Color.clear;
 			fader.enabled = false;
 			sceneStarting = false;
-			// Any later load of a scene with this script skips the intro, including the next
-			// level.
+			// A reload after death skips the intro; loading another level clears the flag first.
 			DeadRestart = true;
 		}
 	}

@@ -64,16 +64,22 @@ public class MenuScript : MonoBehaviour {
 	}
 
 	void Update() {
-        //With arrow keys, looks up the button below or above the current button 
+        //With arrow keys, selects the button below or above the current button 
 
         if (Input.GetKeyDown(KeyCode.DownArrow)) {
-            // The neighbour found here is not selected and current never changes, so the arrow
-            // keys only look up a button.
+            // The neighbour found, if any, is selected and becomes current.
             Selectable sel = current.FindSelectableOnDown();
-            
+            if (sel != null) {
+                sel.Select();
+                current = sel;
+            }
         }
         else if (Input.GetKeyDown(KeyCode.UpArrow)) {
             Selectable sel = current.FindSelectableOnUp();
+            if (sel != null) {
+                sel.Select();
+                current = sel;
+            }
         }
 	}
 

@@ -243,9 +243,8 @@ public class PlayerController : MonoBehaviour
                 subflareComponent[1].startSize -= 0.0002f * shutdownFactor;
             }
 
-            // The range only ends the flare if it lands on exactly 0; subtracting fixed steps may
-            // skip past it.
-            if (flareLight.range == 0)
+            // The flare ends once the range reaches 0; the fixed steps may pass below it.
+            if (flareLight.range <= 0)
             {
                 Destroy(handFlare);
                 handFlare = null;
