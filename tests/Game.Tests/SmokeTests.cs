@@ -8,6 +8,7 @@ public class SmokeTests : GameTest
     {
         Scenes.Ground();
         PlayerController player = Scenes.Player(Vector3.zero);
+        player.enabled = false;
         Host.Step();
         Assert.Equal("sleep", player.GetComponent<PlayerAnimation>().GetCurrentAnimation());
     }
