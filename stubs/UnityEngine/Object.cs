@@ -94,7 +94,6 @@ namespace UnityEngine
         // Scripts keep their public fields, as Unity serialises them; engine parts keep all their state.
         static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
         {
-            bool engine = source.GetType().Assembly == typeof(Object).Assembly;
             for (Type t = source.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 bool engineType = t.Assembly == typeof(Object).Assembly;
@@ -102,7 +101,6 @@ namespace UnityEngine
                 {
                     if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!engineType && !f.IsPublic) continue;
-                    if (!engine && engineType && t == typeof(MonoBehaviour)) continue;
                     f.SetValue(target, Remap(f.GetValue(source), map));
                 }
             }
