@@ -25,7 +25,7 @@ public static class Program
         Say("intro: animation " + model.GetCurrentAnimation() + ", time scale " + Time.timeScale + ", fader alpha " + camera.GetComponent<LevelCinematics>().fader.color.a.ToString("F2"));
         // The intro's animator events, as the camera's animation clip would send them.
         camera.SendMessage("PlayerWakeup");
-        Host.Run(1.5f);
+        while (camera.GetComponent<LevelCinematics>().fader.enabled) Host.Step();
         camera.SendMessage("ActivateMovement");
         Say("control handed over: controller enabled " + controller.enabled + ", level started " + GameController.LevelStarted + ", time scale " + Time.timeScale);
 
