@@ -16,7 +16,7 @@ namespace UnityEngine
         /// <summary>Real seconds a frame lasts.</summary>
         public const float FrameTime = 0.02f;
         public static readonly List<string> Sounds = new List<string>();
-        public static int Frame { get; private set; }
+        internal static int Frame { get; private set; }
 
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();

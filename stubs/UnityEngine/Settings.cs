@@ -87,14 +87,9 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             Load();
             object stored;
-            return values.TryGetValue(key, out stored) && stored is int ? (int)stored : defaultValue;
+            return values.TryGetValue(key, out stored) && stored is int ? (int)stored : 0;
         }
 
         public static void SetString(string key, string value)
