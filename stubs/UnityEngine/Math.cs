@@ -55,13 +55,12 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ")";
+            return Mathf.Format("(", "F1", x, y, z);
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            t = t < 0f ? 0f : (t > 1f ? 1f : t);
+            t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
@@ -138,8 +137,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(" + x.ToString("F1", c) + ", " + y.ToString("F1", c) + ", " + z.ToString("F1", c) + ", " + w.ToString("F1", c) + ")";
+            return Mathf.Format("(", "F1", x, y, z, w);
         }
 
         /// <summary>Degrees; applies Z first, then X, then Y.</summary>
@@ -279,7 +277,7 @@ namespace UnityEngine
 
         public static Color Lerp(Color a, Color b, float t)
         {
-            t = t < 0f ? 0f : (t > 1f ? 1f : t);
+            t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
@@ -297,8 +295,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString("F3", c) + ", " + g.ToString("F3", c) + ", " + b.ToString("F3", c) + ", " + a.ToString("F3", c) + ")";
+            return Mathf.Format("RGBA(", "F3", r, g, b, a);
         }
     }
 
@@ -313,8 +310,20 @@ namespace UnityEngine
 
         public static float Lerp(float a, float b, float t)
         {
-            t = t < 0f ? 0f : (t > 1f ? 1f : t);
+            t = Clamp01(t);
             return a + (b - a) * t;
+        }
+
+        internal static float Clamp01(float t)
+        {
+            return t < 0f ? 0f : (t > 1f ? 1f : t);
+        }
+
+        /// <summary>Components in the given format, comma separated, after a prefix and before ")".</summary>
+        internal static string Format(string prefix, string format, params float[] values)
+        {
+            string[] parts = Array.ConvertAll(values, v => v.ToString(format, CultureInfo.InvariantCulture));
+            return prefix + string.Join(", ", parts) + ")";
         }
     }
 
