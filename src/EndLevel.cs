@@ -16,6 +16,9 @@ public class EndLevel : MonoBehaviour {
 			controller.enabled = false;
 			anim.FadeAnimation("idle", true);
 			
+			GameObject gameController = GameObject.FindWithTag("GameController");
+			GameController controllerGame = gameController.GetComponent<GameController>();
+			controllerGame.ForceMainCamera();
 			Camera mainCamera = Camera.main;
 			CameraMovement movement = mainCamera.GetComponent<CameraMovement>();
 			// Camera follow must stop first, or it would fight the cinematic for the camera
@@ -25,8 +28,6 @@ public class EndLevel : MonoBehaviour {
 			cinematics.enabled = true;
 			cinematics.ExecuteEnding();
 			
-			GameObject gameController = GameObject.FindWithTag("GameController");
-			GameController controllerGame = gameController.GetComponent<GameController>();
 			controllerGame.LoadNextLevel();
 		}
 	}

@@ -63,8 +63,12 @@ public class FlowMenuTests : GameTest
         GameObject player = GameObject.FindWithTag("Player"), cam = Camera.main.gameObject;
         Image fader = cam.GetComponent<LevelCinematics>().fader;
         Host.Run(1f);
+        GameController gc = GameObject.FindWithTag("GameController").GetComponent<GameController>();
+        gc.cameras = new[] { gc.cameras[0], Add<Camera>("Side") };
+        Press(GameInputManager.CAMERA);
         Host.Trigger(player, Scenes.LevelEnd);
         Assert.False(player.GetComponent<PlayerController>().enabled || cam.GetComponent<CameraMovement>().enabled);
+        Assert.Equal(cam, Camera.main.gameObject);
         Host.Run(5.8f);
         Assert.InRange(cam.transform.position.y, 0.6f, 2f);
         Assert.Equal((Color.black, ""), (fader.color, Application.loadedLevelName));
