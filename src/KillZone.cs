@@ -88,7 +88,7 @@ public class KillZone : MonoBehaviour
 			}
 		}
 		else if ((other.gameObject.tag != "Flare") && (other.gameObject.tag != "SpecialFlare") && 
-		         (other.gameObject.tag != "EffectSpecialFlare") && (other.gameObject.tag != "WallDetector")) 
+		         (other.gameObject.tag != "EffectSpecialFlare") && (other.gameObject.tag != "AirFlare") && (other.gameObject.tag != "WallDetector")) 
 		{
 			Destroy(other.gameObject);
 		}

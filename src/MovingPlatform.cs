@@ -57,12 +57,14 @@ public class MovingPlatform : MonoBehaviour, IInteractive
 	}
 
 	/// <summary>
-	/// When inactive the velocity is not reset, so the body keeps whatever velocity it had.
+	/// When inactive the velocity is reset, so the body stands still.
 	/// </summary>
 	void FixedUpdate()
 	{
 		if (isActive)
 			body.velocity = direction * speed;
+		else
+			body.velocity = Vector3.zero;
 		
 		if (playerRigidbody)
 		{

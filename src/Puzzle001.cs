@@ -112,7 +112,11 @@ public class Puzzle001 : MonoBehaviour, IInteractive
         else
         {
             button.SetAvailable(true);
-            button.ShowDeactive();
+            // A full row is no wrong answer: only the button's looks go back, without SetActive(false).
+            if (playIndex == 8)
+                button.ForceDeactivate();
+            else
+                button.ShowDeactive();
             playingParticles.SetActive(false);
             playingAnimation = false;
 

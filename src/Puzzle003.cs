@@ -43,6 +43,7 @@ public class Puzzle003 : MonoBehaviour, IInteractive
 
     private void Solved()
     {
+        activated = false;
         button.Close();
         DoorAccess doorAccess = door.GetComponent<DoorAccess>();
         doorAccess.SetActive(true);

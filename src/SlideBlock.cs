@@ -65,6 +65,7 @@ public class SlideBlock : MonoBehaviour, IInteractive, IRoom
 
 	public void ActivateReturn()
 	{
+		active = false;
 		activeReturn = true;
 	}
 
@@ -89,7 +90,7 @@ public class SlideBlock : MonoBehaviour, IInteractive, IRoom
 	}
 
 	/// <summary>
-	/// Entering a room sends the block home without cancelling a forward move already running.
+	/// Entering a room sends the block home, cancelling a forward move already running.
 	/// </summary>
 	public void Enter()
 	{

@@ -183,8 +183,11 @@ public class MechanicsTests : GameTest
         }
         Host.Trigger(p, z.buttonObject);
         Host.Run(35);
+        // solved: no wrong sound, and the button stays closed
+        Host.Trigger(p, z.buttonObject);
+        Host.Run(5);
         for (int i = 0; i < 8; i++) Near(z.locations[i], s[i].transform.position);
-        Assert.Equal(Enumerable.Range(0, 8).Select(i => "n" + i), Host.Sounds.Where(n => n[0] == 'n'));
+        Assert.Equal(Enumerable.Range(0, 8).Select(i => "n" + i), Host.Sounds.Where(n => n[0] == 'n' || n == "wrong"));
         Near(door.finalPosition, door.transform.position);
     }
 
@@ -246,7 +249,7 @@ public class MechanicsTests : GameTest
     {
         Reflector(out DoorAccess door, out ButtonPush b);
         Host.Trigger(p, b.gameObject);
-        Host.Run(2);
+        Host.Run(27);
         Assert.Equal(new[] { "solved" }, Host.Sounds);
         Shows(b, "close", Color.white, false, false);
         Near(door.finalPosition, door.transform.position);
@@ -323,6 +326,9 @@ public class MechanicsTests : GameTest
         Host.Collide(g, player.gameObject);
         Host.Step();
         Assert.Equal(new Vector3(-3, 0, 0), player.velocity);
+        Host.Trigger(p, b.gameObject);
+        Host.Step();
+        Assert.Equal((Vector3.zero, Vector3.zero), (body.velocity, player.velocity));
         Press(GameInputManager.JUMP);
         Host.Step();
         Assert.Equal(0f, player.velocity.x);
@@ -346,6 +352,17 @@ public class MechanicsTests : GameTest
             if (s.transform.position.y > top.y) top = s.transform.position;
         }
         Near(new Vector3(10, 2, 0), top);
+        Near(room.transform.position, s.transform.position);
+        // a room's Enter sends a block that is still sliding out home
+        RoomDetector d = Scenes.Trigger<RoomDetector>("Door", Vector3.zero).GetComponent<RoomDetector>();
+        d.isEnter = true;
+        d.guards = new[] { s.gameObject };
+        d.interactives = new GameObject[0];
+        Host.Trigger(p, b.gameObject);
+        Host.Trigger(p, b.gameObject);
+        Host.Run(0.5f);
+        Host.Trigger(p, d.gameObject);
+        Host.Run(4);
         Near(room.transform.position, s.transform.position);
     }
 
@@ -478,13 +495,15 @@ public class MechanicsTests : GameTest
         Host.Step();
         Assert.Equal(new[] { true, true, true, true, false }, spared.Select(g => g == null));
         z.GetComponent<KillZone>().onExit = true;
-        GameObject enemy = Body("Enemy");
+        z.GetComponent<KillZone>().destroyFlare = false;
+        GameObject enemy = Body("Enemy"), air = Body("AirFlare");
         Host.Trigger(z, enemy);
         Host.Step();
         Assert.False(enemy == null);
         Host.Trigger(z, enemy, true);
+        Host.Trigger(z, air, true);
         Host.Step();
-        Assert.True(enemy == null);
+        Assert.Equal((true, false), (enemy == null, air == null));
     }
 
     [Fact]
