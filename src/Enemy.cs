@@ -34,9 +34,9 @@ public class Enemy : MonoBehaviour
         if (!chasing) {
             Enemy.ACTIVES++;
         }
-        // The agent stays off for the delay; wasCanceled lets a CancelChase during the wait stop
-        // the coroutine from resuming the chase.
-        chasing = false;
+        // The agent stays off for the delay, though the enemy already counts as chasing;
+        // wasCanceled lets a CancelChase during the wait stop the coroutine from resuming the chase.
+        chasing = true;
         agent.enabled = false;
         wasCanceled = false;
         goal = obj;
@@ -60,13 +60,15 @@ public class Enemy : MonoBehaviour
     IEnumerator waitForDelay(float time) {
         yield return new WaitForSeconds(time);
         // Shared by SetGoal and DisableNavAgentFor, so after either wait the enemy resumes chasing
-        // the stored goal unless cancelled.
+        // the stored goal, if it has one, unless cancelled.
         if (!wasCanceled) {
             Rigidbody body = GetComponent<Rigidbody>();
             if (body != null) body.isKinematic = true;
             agent.enabled = true;
-            agent.SetDestination(goal.transform.position);
-            chasing = true;
+            if (goal != null) {
+                agent.SetDestination(goal.transform.position);
+                chasing = true;
+            }
         }
     }
 

@@ -217,7 +217,7 @@ public class FlareThrow : MonoBehaviour {
 	/// </summary>
 	public Vector3 BallisticVelocityRight(float angle){
 		Vector3 dir = direction - transform.position; // get target direction
-		float height = dir.x; // get height difference
+		float height = -dir.x; // get height difference
 		dir.x = 0; // retain only the horizontal direction
 		float dist = dir.magnitude ; // get horizontal distance
 		float a = angle * Mathf.Deg2Rad; // Convert angle to radians
@@ -243,7 +243,7 @@ public class FlareThrow : MonoBehaviour {
 	}
 	public Vector3 BallisticVelocityUp(float angle){
 		Vector3 dir = direction - transform.position; // get target direction
-		float height = dir.y; // get height difference
+		float height = -dir.y; // get height difference
 		dir.y = 0; // retain only the horizontal direction
 		float dist = dir.magnitude ; // get horizontal distance
 		float a = angle * Mathf.Deg2Rad; // Convert angle to radians

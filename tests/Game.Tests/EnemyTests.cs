@@ -69,7 +69,7 @@ public class EnemyTests : GameTest
         Host.Run(0.5f);
         b.CancelChase();
         Host.Run(1f);
-        Assert.Equal(-5f, Z(b));
+        Assert.Equal((-5f, 0), (Z(b), Enemy.ACTIVES));
     }
 
     [Fact]

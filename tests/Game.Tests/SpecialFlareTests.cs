@@ -116,6 +116,11 @@ public class SpecialFlareTests : GameTest
         Host.Step();
         Assert.True(new Vector3(6, 1.1f, 0) == player.transform.position);
         Assert.True(Camera.main.transform.position == player.transform.position);
+        // an enemy never lured, small enough to land clear of the exit flare, goes on after the pause
+        Spider spider = Scenes.Spider(Vector3.zero);
+        spider.GetComponent<SphereCollider>().radius = 0.3f;
+        Host.Run(0.5f);
+        Assert.Equal((true, 6f), (spider.GetComponent<NavMeshAgent>().enabled, spider.transform.position.x));
     }
 
     [Fact]
@@ -140,7 +145,14 @@ public class SpecialFlareTests : GameTest
         for (int i = 0; i < 4; i++)
         {
             player.specialFlare = null;
-            Host.Collide(Throw(gc.flareRotate, new Vector3(10 * i, 0, 5)), ground);
+            // thrown from 1 above the aim end's floor, it comes down to that floor near the aim end
+            Vector3 down = Physics.gravity.normalized, from = new Vector3(10 * i, 0, 0), at = from + down + Vector3.forward * 5;
+            gc.flareRotate.transform.position = from;
+            GameObject f = Throw(gc.flareRotate, at);
+            Vector3 v = f.GetComponent<Rigidbody>().velocity;
+            float pull = Physics.gravity.magnitude, up = -Vector3.Dot(v, down), t = (up + Mathf.Sqrt(up * up + 2 * pull)) / pull;
+            Assert.InRange(Vector3.Distance(v * t + Physics.gravity * t * t / 2, at - from), 0f, 1f);
+            Host.Collide(f, ground);
             Assert.Same(gc.flareRotate, player.specialFlare);
             Assert.Equal(g[i], Physics.gravity);
             Assert.True(g[i].normalized * -700 == player.jumpForce && p[i] == player.transform.position);
