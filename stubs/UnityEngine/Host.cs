@@ -154,11 +154,7 @@ namespace UnityEngine
 
         static void Send(GameObject go, string message, object argument)
         {
-            if (!go || !go.activeInHierarchy) return;
-            foreach (Component c in go.components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !mb.destroyed) Call(mb, message, argument);
-            }
+            if (go) go.SendMessage(message, argument, SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Takes an object out of the scene, so that it is an asset for Instantiate.</summary>

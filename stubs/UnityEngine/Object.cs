@@ -328,8 +328,8 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get { return parentField == null ? local : parentField.position + parentField.rotation * local; }
-            set { local = parentField == null ? value : Quaternion.Inverse(parentField.rotation) * (value - parentField.position); }
+            get { return parentField == null ? local : parentField.TransformPoint(local); }
+            set { local = parentField == null ? value : parentField.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
