@@ -60,7 +60,7 @@ public class Enemy : MonoBehaviour
     IEnumerator waitForDelay(float time) {
         yield return new WaitForSeconds(time);
         // Shared by SetGoal and DisableNavAgentFor, so after either wait the enemy resumes chasing
-        // the stored goal, if it has one, unless cancelled.
+        // the stored goal, if it has one, unless cancelled during the wait.
         if (!wasCanceled) {
             Rigidbody body = GetComponent<Rigidbody>();
             if (body != null) body.isKinematic = true;
@@ -90,6 +90,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public void DisableNavAgentFor(float time) {
         agent.enabled = false;
+        wasCanceled = false;
         StartCoroutine(waitForDelay(time));
     }
 }

@@ -116,11 +116,16 @@ public class SpecialFlareTests : GameTest
         Host.Step();
         Assert.True(new Vector3(6, 1.1f, 0) == player.transform.position);
         Assert.True(Camera.main.transform.position == player.transform.position);
-        // an enemy never lured, small enough to land clear of the exit flare, goes on after the pause
-        Spider spider = Scenes.Spider(Vector3.zero);
+        // an enemy never lured but called off once, small enough to land clear of the exit flare,
+        // walks on home after the pause
+        Spider spider = Scenes.Spider(new Vector3(-3, 0, 0));
         spider.GetComponent<SphereCollider>().radius = 0.3f;
+        Host.Step();
+        spider.CancelChase();
+        spider.transform.position = Vector3.zero;
         Host.Run(0.5f);
-        Assert.Equal((true, 6f), (spider.GetComponent<NavMeshAgent>().enabled, spider.transform.position.x));
+        Assert.True(spider.GetComponent<NavMeshAgent>().enabled);
+        Assert.InRange(spider.transform.position.x, 5f, 5.9f);
     }
 
     [Fact]
