@@ -26,9 +26,9 @@ public class GraphicsMenu : MonoBehaviour {
 		// Slider values are indices into Screen.resolutions; example: 12 modes give range 0 to 11.
 		slider.maxValue = (float)(Screen.resolutions.Length - 1);
 		int index = 0;
-		if (PlayerPrefs.HasKey("Resolution"))
+		// A saved index past the end of this display's list falls back to the current mode.
+		if (PlayerPrefs.HasKey("Resolution") && PlayerPrefs.GetInt("Resolution") < Screen.resolutions.Length)
 		{
-			// A saved index assumes the same resolution list as when it was stored.
 			index = PlayerPrefs.GetInt("Resolution");
 			sliderText.text = Screen.resolutions[index].width.ToString() + " x " + Screen.resolutions[index].height.ToString();
 			slider.value = (float)index;

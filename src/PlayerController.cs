@@ -199,7 +199,6 @@ public class PlayerController : MonoBehaviour
         if (jumpAction)
         {
             jumpAction = false;
-            jumping = true;
             Jump();
         }
 
@@ -209,7 +208,7 @@ public class PlayerController : MonoBehaviour
             TurnOnFlare();
         }
 
-        if (throwAction)
+        if (throwAction && !playerAnimation.notInterrupt)
         {
             throwAction = false;
             Throw();
@@ -510,6 +509,7 @@ public class PlayerController : MonoBehaviour
             return;
         }
 
+        jumping = true;
         ExecuteCallbacks(JumpActionType);
 
         // Zeroing velocity first gives every jump the same height, whatever the fall or slide

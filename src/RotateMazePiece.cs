@@ -28,6 +28,8 @@ public class RotateMazePiece : MonoBehaviour
     }
 	void OnCollisionEnter(Collision collision){
 		if(collision.gameObject.tag == "Flare"){
+			// A hit while turning first sets the piece on its pending target, so it stays on the grid.
+			if(rotating) transform.rotation = Quaternion.Euler(targetRotation);
 			Vector3 rotation = transform.rotation.eulerAngles;
 			rotation.y += 90;
 			targetRotation = rotation;

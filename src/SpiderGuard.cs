@@ -21,6 +21,7 @@ public class SpiderGuard : Enemy, IRoom
     /// </summary>
     public void Enter()
     {
+        if (isTrapped) return;
         GameObject target = GameObject.FindWithTag("Player");
         wasCanceled = false;
         if (audio != null) AudioSource.PlayClipAtPoint(audio, transform.position);
@@ -36,6 +37,7 @@ public class SpiderGuard : Enemy, IRoom
     /// </summary>
     public void Leave()
     {
+        if (isTrapped) return;
         anim.CrossFade("walk");
         agent.enabled = true;
         agent.SetDestination(origin);

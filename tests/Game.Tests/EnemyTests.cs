@@ -129,6 +129,11 @@ public class EnemyTests : GameTest
         Host.Trigger(player, doors[1].gameObject);
         Host.Run(1f);
         Assert.True(g.GetComponent<Animation>().IsPlaying("walk") && Z(g) == 5);
+        g.isTrapped = true;
+        Host.Step();
+        Host.Trigger(player, doors[0].gameObject);
+        Host.Run(0.5f);
+        Assert.True(Z(g) == 5);
     }
 
     [Fact]

@@ -254,5 +254,9 @@ public class FlowMenuTests : GameTest
         PlayerPrefs.SetInt("Quality", 4);
         g = Graphics();
         Assert.Equal((2f, "1024 x 768", 4f, "Beautiful"), (g.res.value, g.resText.text, g.q.value, g.qText.text));
+        Screen.SetResolution(800, 600, true);
+        PlayerPrefs.SetInt("Resolution", 9);
+        g = Graphics();
+        Assert.Equal((1f, "800 x 600"), (g.res.value, g.resText.text));
     }
 }

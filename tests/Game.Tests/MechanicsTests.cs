@@ -397,6 +397,11 @@ public class MechanicsTests : GameTest
         Host.Run(4);
         Assert.Equal(90f, Yaw(g), 0.01f);
         Assert.False(k.active || fx.isPlaying || a.isPlaying);
+        Host.Collide(g, Body("Flare"));
+        Host.Run(0.5f);
+        Host.Collide(g, Body("Flare"));
+        Host.Run(8);
+        Assert.Equal(270f, Yaw(g), 0.01f);
     }
 
     [Fact]

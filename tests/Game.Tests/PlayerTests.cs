@@ -128,6 +128,14 @@ public class PlayerTests : GameTest
         Host.Run(0.7f);
         Assert.InRange(p.transform.rotation.eulerAngles.y, 360f - 2.76f * 31, 360f - 2.76f * 29);
         Assert.Equal(0.68f, Capsule.center.y);
+        // A jump pressed during a dodge is refused and leaves aiming free; a throw waits out the dodge.
+        Press(GameInputManager.DODGE);
+        Press(GameInputManager.JUMP);
+        Press(F);
+        Press(F);
+        Press(F);
+        Host.Run(1.5f);
+        Assert.Contains("throw", Host.Sounds);
     }
 
     [Fact]
