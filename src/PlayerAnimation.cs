@@ -121,7 +121,7 @@ public class PlayerAnimation : MonoBehaviour {
 	/*
 	 * Use this method to show an animation
 	 * there is some special animations: they ends in another
-	 * if it is a special animation, it sets the flag var "notInterrupt" in true
+	 * while a special animation plays, the caller sets the flag var "notInterrupt" in true
 	 * so while any special flag is happening, it ignore other animations
 	 */
 	public void ShowAnimation(string animationName = IDLE) {

@@ -37,8 +37,8 @@ public class PuzzleClue : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            // Entering again starts over from the first colour, and any older chain ends once it
-            // reads past index 7.
+            // Entering again stops any older chain and starts over from the first colour.
+            StopAllCoroutines();
             colorIndex = 0;
             light.enabled = true;
             StartCoroutine(waitForLights());

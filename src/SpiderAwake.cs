@@ -28,9 +28,9 @@ public class SpiderAwake : Enemy
 
     void FixedUpdate()
     {
-        // Unlike the other enemies this does not check the agent, and during the SetGoal delay the
-        // agent is disabled.
-        if (chasing)
+        // As in the other enemies, the path is only renewed while the agent is on: it is off
+        // during the SetGoal delay and after an attack.
+        if (chasing && agent.isActiveAndEnabled)
         {
             if (elapsedTime > 2f)
             {

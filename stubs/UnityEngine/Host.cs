@@ -253,6 +253,11 @@ namespace UnityEngine
             return co;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            coroutines.RemoveAll(co => co.owner == owner);
+        }
+
         static void Advance(Coroutine co)
         {
             if (!co.routine.MoveNext())

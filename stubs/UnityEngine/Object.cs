@@ -289,6 +289,11 @@ namespace UnityEngine
         {
             return Host.StartCoroutine(this, routine);
         }
+
+        public void StopAllCoroutines()
+        {
+            Host.StopCoroutines(this);
+        }
     }
 
     public class YieldInstruction { }
