@@ -50,7 +50,7 @@ public class FlareTeleport : MonoBehaviour, ISpecialFlare {
 			// The sphere is centred about 0.31 below the flare so it catches what stands on the
 			// ground, not what passes overhead.
 			floorPos.y -= 0.31f;
-			Collider[] collisions = Physics.OverlapSphere(floorPos, 0.7f, (int)detectLayers);
+			Collider[] collisions = Physics.OverlapSphere(floorPos, 0.7f, detectLayers);
 			Vector3 jpos = joinFlare.transform.position;
 			FlareTeleport joinFlareTeleport = joinFlare.GetComponent<FlareTeleport>();
 
@@ -86,7 +86,7 @@ public class FlareTeleport : MonoBehaviour, ISpecialFlare {
 	/// </summary>
 	void OnCollisionEnter(Collision collision){
 		if(collision.gameObject.layer == LayerMask.NameToLayer("Ground")){
-			Collider[] colliders = Physics.OverlapSphere(transform.position, fthrow.collisionRadius, (int)fthrow.flareLayers);
+			Collider[] colliders = Physics.OverlapSphere(transform.position, fthrow.collisionRadius, fthrow.flareLayers);
 
 			if(colliders.Length == 0){
 				transform.rotation = Quaternion.identity;

@@ -55,7 +55,7 @@ public class FlareThrow : MonoBehaviour {
 			// Once the throw has been launched, enemies inside currentEnemyRadius are sent to the
 			// player every frame. ThrowFlare sets that radius to 0, so a flare that has been
 			// thrown pulls nothing from this check.
-			Collider[] colliders = Physics.OverlapSphere(transform.position, currentEnemyRadius, (int)enemiesLayers);
+			Collider[] colliders = Physics.OverlapSphere(transform.position, currentEnemyRadius, enemiesLayers);
 
 			if(colliders.Length > 0){
 				foreach(Collider c in colliders){
@@ -73,7 +73,7 @@ public class FlareThrow : MonoBehaviour {
 		// ThrowFlare.
 		if(collision.gameObject.layer == LayerMask.NameToLayer("Ground") && onAir){
 			hasCollided = true;
-			Collider[] colliders = Physics.OverlapSphere(transform.position, collisionRadius, (int)flareLayers);
+			Collider[] colliders = Physics.OverlapSphere(transform.position, collisionRadius, flareLayers);
 
 			foreach(Collider c in colliders){
 				if(c.gameObject == gameObject){
@@ -91,7 +91,7 @@ public class FlareThrow : MonoBehaviour {
 			sc.isTrigger = true;
 			Light l = GetComponent<Light>();
 
-			Collider[] cEnemies = Physics.OverlapSphere(transform.position, enemiesRadius, (int)enemiesLayers);
+			Collider[] cEnemies = Physics.OverlapSphere(transform.position, enemiesRadius, enemiesLayers);
 			if(cEnemies.Length > 0){
 				GameObject goal = GameObject.FindWithTag(Tags.Player);
 				foreach(Collider c in cEnemies){

@@ -22,7 +22,7 @@ public class FlareTimeFreeze : MonoBehaviour, ISpecialFlare {
 		sc.enabled = true;
 
 		if(collision.gameObject.layer == LayerMask.NameToLayer("Ground")){
-			Collider[] triggers = Physics.OverlapSphere(transform.position, radius, (int)layers);
+			Collider[] triggers = Physics.OverlapSphere(transform.position, radius, layers);
 			foreach(Collider t in triggers){
 				// Only objects tagged as special-flare effects or as pushable get triggered.
 				// Objects of those tags without an IFlareEffect are skipped.
@@ -42,7 +42,7 @@ public class FlareTimeFreeze : MonoBehaviour, ISpecialFlare {
 	}
 
 	public void Deactivate(){
-		Collider[] triggers = Physics.OverlapSphere(transform.position, radius, (int)layers);
+		Collider[] triggers = Physics.OverlapSphere(transform.position, radius, layers);
 		foreach(Collider t in triggers){
 			if(t.gameObject.tag == Tags.EffectSpecialFlare || t.gameObject.tag == Tags.Pushable){
 				IFlareEffect flareEffect = t.gameObject.GetComponent<IFlareEffect>();

@@ -24,14 +24,14 @@ public class GraphicsMenu : MonoBehaviour {
 		sliderQ = sliderQObj.GetComponent<Slider>();
 		
 		// Slider values are indices into Screen.resolutions; example: 12 modes give range 0 to 11.
-		slider.maxValue = (float)(Screen.resolutions.Length - 1);
+		slider.maxValue = Screen.resolutions.Length - 1;
 		int index = 0;
 		// A saved index past the end of this display's list falls back to the current mode.
 		if (PlayerPrefs.HasKey("Resolution") && PlayerPrefs.GetInt("Resolution") < Screen.resolutions.Length)
 		{
 			index = PlayerPrefs.GetInt("Resolution");
 			sliderText.text = Screen.resolutions[index].width.ToString() + " x " + Screen.resolutions[index].height.ToString();
-			slider.value = (float)index;
+			slider.value = index;
 		}
 		else
 		{
@@ -44,20 +44,20 @@ public class GraphicsMenu : MonoBehaviour {
 					if (Screen.resolutions[i].height == Screen.currentResolution.height)
 					{
 						sliderText.text = Screen.currentResolution.width.ToString() + " x " + Screen.currentResolution.height.ToString();
-						slider.value = (float)i;
+						slider.value = i;
 					}
 				}
 			}
 		}
 		
-		sliderQ.maxValue = (float)(QualitySettings.names.Length - 1);
+		sliderQ.maxValue = QualitySettings.names.Length - 1;
 		index = 0;
 		if (PlayerPrefs.HasKey("Quality"))
 			index = PlayerPrefs.GetInt("Quality");
 		else
 			index = QualitySettings.GetQualityLevel();
 		sliderQText.text = QualitySettings.names[index];
-		sliderQ.value = (float)index;
+		sliderQ.value = index;
 	}
 
 	public void ApplySettings()

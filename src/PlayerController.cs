@@ -119,13 +119,13 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            Collider[] hitColliders = Physics.OverlapSphere(groundCheck.position, groundRadius, (int)groundLayers);
+            Collider[] hitColliders = Physics.OverlapSphere(groundCheck.position, groundRadius, groundLayers);
 
             onGround = hitColliders.Length > 0;
 
             if (Enemy.ACTIVES > 0)
             {
-                Collider[] nearColliders = Physics.OverlapSphere(transform.position, flareRadius, (int)flareLayers);
+                Collider[] nearColliders = Physics.OverlapSphere(transform.position, flareRadius, flareLayers);
 
                 // When an enemy is active and no flare-layer object is within flareRadius, every
                 // enemy stops chasing.
