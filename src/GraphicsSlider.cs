@@ -30,8 +30,7 @@ public class GraphicsSlider : MonoBehaviour {
 		}
 		else
 		{
-			string res = QualitySettings.names[index];
-			sliderText.text = res;
+			sliderText.text = QualitySettings.names[index];
 		}
 	}
 }

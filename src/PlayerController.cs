@@ -101,8 +101,7 @@ public class PlayerController : MonoBehaviour
         else
         {
             // Default flare tint when no custom colour is set.
-            Color color = new Color(1.0f, 0.611f, 0.188f);
-            flareLight.color = color;
+            flareLight.color = new Color(1.0f, 0.611f, 0.188f);
         }
     }
 	
@@ -566,22 +565,16 @@ public class PlayerController : MonoBehaviour
 
             if (subflaresGO.Length == 2)
             {                
-                ParticleSystem subflareComponent1;
-                ParticleSystem subflareComponent2;
-
                 if (subflaresGO[0].name == "par3")
                 {
-                    subflareComponent1 = subflaresGO[0].GetComponent<ParticleSystem>();
-                    subflareComponent2 = subflaresGO[1].GetComponent<ParticleSystem>();
+                    subflareComponent[0] = subflaresGO[0].GetComponent<ParticleSystem>();
+                    subflareComponent[1] = subflaresGO[1].GetComponent<ParticleSystem>();
                 }
                 else
                 {
-                    subflareComponent1 = subflaresGO[1].GetComponent<ParticleSystem>();
-                    subflareComponent2 = subflaresGO[0].GetComponent<ParticleSystem>();
+                    subflareComponent[0] = subflaresGO[1].GetComponent<ParticleSystem>();
+                    subflareComponent[1] = subflaresGO[0].GetComponent<ParticleSystem>();
                 }
-
-                this.subflareComponent[0] = subflareComponent1;
-                this.subflareComponent[1] = subflareComponent2;
             }
         }
         else
