@@ -28,8 +28,8 @@ public class FlareRotate : MonoBehaviour
     /// Gravity vectors for the sideways and vertical cases, sign flipped per case, e.g. Down to
     /// Right sets (20, 0, 0).
     /// </summary>
-    private Vector3 gravityOrientation1 = new Vector3(0f, 20f, 0f);
-    private Vector3 gravityOrientation2 = new Vector3(20f, 0f, 0f);
+    private Vector3 gravityUp = new Vector3(0f, 20f, 0f);
+    private Vector3 gravityRight = new Vector3(20f, 0f, 0f);
     private Vector3 indicatorPosition0 = new Vector3(0.79f, -0.6f, 0.26f);
     private Vector3 indicatorPosition1 = new Vector3(0.28f, -0.6f, 1.11f);
     private Vector3 indicatorPosition2 = new Vector3(-1.36f, -0.6f, 0.26f);
@@ -123,22 +123,22 @@ public class FlareRotate : MonoBehaviour
             case (int)MazeGravity.Right:
                 position.x -= 1.2f;
                 CurrentGravity = (int)MazeGravity.Up;
-                gravityVec = gravityOrientation1;
+                gravityVec = gravityUp;
                 break;
             case (int)MazeGravity.Up:
                 position.y -= 1.2f;
                 CurrentGravity = (int)MazeGravity.Left;
-                gravityVec = gravityOrientation2 * -1;
+                gravityVec = gravityRight * -1;
                 break;
             case (int)MazeGravity.Left:
                 position.x += 1.2f;
                 CurrentGravity = (int)MazeGravity.Down;
-                gravityVec = gravityOrientation1 * -1;
+                gravityVec = gravityUp * -1;
                 break;
             case (int)MazeGravity.Down:
                 position.y += 1.2f;
                 CurrentGravity = (int)MazeGravity.Right;
-                gravityVec = gravityOrientation2;
+                gravityVec = gravityRight;
                 break;
         }
 

@@ -89,7 +89,7 @@ public class FlareThrow : MonoBehaviour {
 
 			SphereCollider sc = GetComponent<SphereCollider>();
 			sc.isTrigger = true;
-			Light l = GetComponent<Light>();
+			Light flareLight = GetComponent<Light>();
 
 			Collider[] cEnemies = Physics.OverlapSphere(transform.position, enemiesRadius, enemiesLayers);
 			if(cEnemies.Length > 0){
@@ -108,7 +108,7 @@ public class FlareThrow : MonoBehaviour {
 			// When the flare lands near other flares, it turns dark and explodes, and each flare
 			// it hit is destroyed after 0.1 seconds.
 			if(colliders.Length > 0){
-				l.range = 0;
+				flareLight.range = 0;
 				aura.SetActive(false);
 				Destroy(body);
 
@@ -124,10 +124,10 @@ public class FlareThrow : MonoBehaviour {
 				
 			}else{
 				if(isSpecial){
-					l.range = specialRange;
+					flareLight.range = specialRange;
 					gameObject.layer = LayerMask.NameToLayer("SpecialFlare");
 				}else{
-					l.range = normalRange;
+					flareLight.range = normalRange;
 					gameObject.layer = LayerMask.NameToLayer("Flare");
 				}
 			
@@ -156,8 +156,8 @@ public class FlareThrow : MonoBehaviour {
 
 			AudioSource.PlayClipAtPoint(explode, transform.position, 0.3f);
 
-			Light l = GetComponent<Light>();
-			l.range = 0;
+			Light flareLight = GetComponent<Light>();
+			flareLight.range = 0;
 			aura.SetActive(false);
 			Destroy(body);
 

@@ -64,8 +64,8 @@ public class GraphicsMenu : MonoBehaviour {
 	{
 		// Resolution is always applied fullscreen.
 		int index = (int)slider.value;
-		Resolution test = Screen.resolutions[index];
-		Screen.SetResolution(test.width, test.height, true);
+		Resolution resolution = Screen.resolutions[index];
+		Screen.SetResolution(resolution.width, resolution.height, true);
 		PlayerPrefs.SetInt("Resolution", index);
 		
 		index = (int)sliderQ.value;
