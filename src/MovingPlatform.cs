@@ -24,8 +24,8 @@ public class MovingPlatform : MonoBehaviour, IInteractive
 	}
 
 	/// <summary>
-	/// Registered with the player controller for action types 0 and 4; any callback detaches the
-	/// player.
+	/// Registered with the player controller for the jump and ground-lost actions; any callback
+	/// detaches the player.
 	/// </summary>
 	public void CallbackAction(int actionType = -1)
 	{
@@ -90,8 +90,8 @@ public class MovingPlatform : MonoBehaviour, IInteractive
 		if (collision.gameObject.tag == "Player")
 		{
 			PlayerController controller = collision.gameObject.GetComponent<PlayerController>();
-			controller.RegisterCallback(0, this);
-			controller.RegisterCallback(4, this);
+			controller.RegisterCallback(PlayerController.JumpActionType, this);
+			controller.RegisterCallback(PlayerController.GroundLostActionType, this);
 			playerRigidbody = collision.gameObject.GetComponent<Rigidbody>();
 		}
 	}
