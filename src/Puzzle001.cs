@@ -112,17 +112,14 @@ public class Puzzle001 : MonoBehaviour, IInteractive
         else
         {
             button.SetAvailable(true);
-            // A full row is no wrong answer: only the button's looks go back, without SetActive(false).
-            if (playIndex == 8)
-                button.ForceDeactivate();
-            else
-                button.ShowDeactive();
             playingParticles.SetActive(false);
             playingAnimation = false;
 
             // The door opens only when all eight slots were filled and every one matched.
             if (playIndex == 8)
             {
+                // A full row is no wrong answer: only the button's looks go back, without SetActive(false).
+                button.ForceDeactivate();
                 DoorAccess doorScript = door.GetComponent<DoorAccess>();
                 doorScript.SetActive(true);
                 button.Close();
@@ -134,6 +131,8 @@ public class Puzzle001 : MonoBehaviour, IInteractive
                     music.Deactivate();
                 }
             }
+            else
+                button.ShowDeactive();
         }
     }
 
